@@ -8,6 +8,10 @@ trap 'rm -rf "$tmp"' EXIT
 passed=0 failed=0
 app='Install application...
 setup.exe '
+xtu='Install IntelOverclockingSdk...
+XTU-Setup-exe.exe /install /quiet /norestart
+Install Intel XTU Library...
+'
 
 kit()
 {
@@ -58,14 +62,11 @@ says_complete_without_argument()
 
 installs_xtu_on_unlocked_intel_only()
 {
-    local xtu="Install IntelOverclockingSdk...
-XTU-Setup-exe.exe /install /quiet /norestart
-Install Intel XTU Library...
-msiexec.exe /i $d/kit\\driver\\setup.msi /norestart /qn
+    local msi="msiexec.exe /i $d/kit\\driver\\setup.msi /norestart /qn
 " cpu
     for cpu in i7-6700K i5-6600K i7-6820HK
     do
-        [ "$(on_cpu "model name	: Intel(R) Core(TM) $cpu CPU @ 3.00GHz")" = "$xtu$app" ] || return 1
+        [ "$(on_cpu "model name	: Intel(R) Core(TM) $cpu CPU @ 3.00GHz")" = "$xtu$msi$app" ] || return 1
     done
     for cpu in 'model name	: Intel(R) Core(TM) i7-6700 CPU @ 3.40GHz' 'model name	: Intel(R) Core(TM) i7-6700HQ CPU @ 2.60GHz' 'processor	: 0'
     do
@@ -76,10 +77,7 @@ msiexec.exe /i $d/kit\\driver\\setup.msi /norestart /qn
 skips_xtu_library_without_msi()
 {
     rm "$d/kit/driver/setup.msi" "$d/kit\\driver\\setup.msi"
-    [ "$(on_cpu 'model name	: Intel(R) Core(TM) i7-6700K CPU @ 4.00GHz')" = "Install IntelOverclockingSdk...
-XTU-Setup-exe.exe /install /quiet /norestart
-Install Intel XTU Library...
-$app" ]
+    [ "$(on_cpu 'model name	: Intel(R) Core(TM) i7-6700K CPU @ 4.00GHz')" = "$xtu$app" ]
 }
 
 for t in closes_dragon_center installs_application says_file_not_found_without_application says_complete_without_argument installs_xtu_on_unlocked_intel_only skips_xtu_library_without_msi
