@@ -38,28 +38,24 @@ namespace setup
                         ExecuteShellCommand(str_sourcePath + @"\driver\XTU-Setup-exe.exe", "/install /quiet /norestart");
                         try
                         {
-                            int i = 0;
                             string[] files_path = Directory.GetFiles(str_DeskTopPath);
                             foreach (string filepath in files_path)
                             {
                                 string filename = Path.GetFileName(filepath);
                                 if (filename.Contains("Intel") && filename.Contains("Utility"))
                                 {
-                                    File.Delete(files_path[i]);
+                                    File.Delete(filepath);
                                 }
-                                i += 1;
                             }
 
-                            i = 0;
                             string[] folder_path = Directory.GetDirectories(str_StartMenuProgramPath);
                             foreach (string folderpath in folder_path)
                             {
                                 string filename = Path.GetFileName(folderpath);
                                 if (filename.Contains("Intel") && filename.Contains("Utility"))
                                 {
-                                    Directory.Delete(folder_path[i], true);
+                                    Directory.Delete(folderpath, true);
                                 }
-                                i += 1;
                             }
                         }
                         catch { }
