@@ -85,10 +85,9 @@ namespace setup
             Environment.Exit(0);
         }
 
-        private static string ExecuteShellCommand(string _FileToExecute, string _CommandLine)
+        private static string ExecuteShellCommand(string fileToExecute, string commandLine)
         {
-            string FileToExecute = _FileToExecute;
-            ProcessStartInfo processInfo = new ProcessStartInfo(FileToExecute, _CommandLine);
+            ProcessStartInfo processInfo = new ProcessStartInfo(fileToExecute, commandLine);
             processInfo.WindowStyle = ProcessWindowStyle.Hidden;
             Process process = Process.Start(processInfo);
 
